@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ContentFitterRefresh : MonoBehaviour
+{
+	public void RefreshContentFitters()
+	{
+		LayoutRebuilder.ForceRebuildLayoutImmediate((RectTransform)transform);
+	}
+}
