@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not rebuilt): the value types the scripts use, with Unity's rules
-// (vector equality within 1e-5, a zero vector normalizes to zero, Color.Lerp clamps t).
+// (vector equality within 1e-5, a zero Vector2 normalizes to zero, Color.Lerp clamps t).
 using System;
 using System.Globalization;
 
@@ -26,7 +26,6 @@ namespace UnityEngine
 		public static Vector2 operator -(Vector2 pA, Vector2 pB) => new Vector2(pA.x - pB.x, pA.y - pB.y);
 		public static Vector2 operator -(Vector2 pA) => new Vector2(-pA.x, -pA.y);
 		public static Vector2 operator *(Vector2 pA, float pD) => new Vector2(pA.x * pD, pA.y * pD);
-		public static Vector2 operator *(float pD, Vector2 pA) => pA * pD;
 		public static Vector2 operator /(Vector2 pA, float pD) => new Vector2(pA.x / pD, pA.y / pD);
 		public static bool operator ==(Vector2 pA, Vector2 pB) => (pA - pB).magnitude < 1e-5f;
 		public static bool operator !=(Vector2 pA, Vector2 pB) => !(pA == pB);
@@ -58,14 +57,11 @@ namespace UnityEngine
 		public static Vector3 forward => new Vector3(0, 0, 1);
 
 		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
-		public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
 
 		public static Vector3 operator +(Vector3 pA, Vector3 pB) => new Vector3(pA.x + pB.x, pA.y + pB.y, pA.z + pB.z);
 		public static Vector3 operator -(Vector3 pA, Vector3 pB) => new Vector3(pA.x - pB.x, pA.y - pB.y, pA.z - pB.z);
 		public static Vector3 operator -(Vector3 pA) => new Vector3(-pA.x, -pA.y, -pA.z);
 		public static Vector3 operator *(Vector3 pA, float pD) => new Vector3(pA.x * pD, pA.y * pD, pA.z * pD);
-		public static Vector3 operator *(float pD, Vector3 pA) => pA * pD;
-		public static Vector3 operator /(Vector3 pA, float pD) => new Vector3(pA.x / pD, pA.y / pD, pA.z / pD);
 		public static bool operator ==(Vector3 pA, Vector3 pB) => (pA - pB).magnitude < 1e-5f;
 		public static bool operator !=(Vector3 pA, Vector3 pB) => !(pA == pB);
 
