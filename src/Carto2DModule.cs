@@ -20,10 +20,11 @@ public class Carto2DModule : MonoBehaviour
 	{
 		Transform lGrid = FindObjectOfType<Map2DViewer>().grid;
 
-		FindObjectOfType<POIModule>().transform.SetParent(lGrid);
-		FindObjectOfType<POIModule>().transform.localPosition = Vector3.zero;
-		FindObjectOfType<TrackModule>().transform.SetParent(lGrid);
-		FindObjectOfType<TrackModule>().transform.localPosition = Vector3.zero;
+		foreach (Transform lLayer in new[] { FindObjectOfType<POIModule>().transform, FindObjectOfType<TrackModule>().transform })
+		{
+			lLayer.SetParent(lGrid);
+			lLayer.localPosition = Vector3.zero;
+		}
 		FindObjectOfType<YouAreHerePOI>().transform.SetParent(lGrid);
 	}
 }

@@ -35,12 +35,12 @@ public class Style
 	public Texture2D GetTexture2D(InfosEnum pKey, FilterMode pFilter, TextureWrapMode pWrap)
 	{
 		string lFile = mValues[pKey.Value];
-		if (lFile == null || !File.Exists(Path.Combine(Application.streamingAssetsPath, lFile)))
+		if (lFile == null || !File.Exists(lFile = Path.Combine(Application.streamingAssetsPath, lFile)))
 		{
 			return null;
 		}
 		Texture2D lTexture = new Texture2D(2, 2);
-		lTexture.LoadImage(File.ReadAllBytes(Path.Combine(Application.streamingAssetsPath, lFile)));
+		lTexture.LoadImage(File.ReadAllBytes(lFile));
 		lTexture.filterMode = pFilter;
 		lTexture.wrapMode = pWrap;
 		return lTexture;
