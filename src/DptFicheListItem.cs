@@ -232,10 +232,11 @@ public class DptFicheListItem : MonoBehaviour, IMenu<DptFicheListItemStyle, DptF
 
 			
 			AvailablityModule availabilityModule;
-			// The return value is ignored here, so the module must exist whenever the compact
-			// layout is used.
-			BaseApplication.GetModule<AvailablityModule>(out availabilityModule);
-			availabilityModule.GetAvailablity(CurrentData);
+			// Without the module, as in SetAvailability, the lookup is skipped.
+			if (BaseApplication.GetModule<AvailablityModule>(out availabilityModule))
+			{
+				availabilityModule.GetAvailablity(CurrentData);
+			}
 			// In the compact layout the pin's circle takes the availability tag's colour, standing
 			// in for the hidden tag.
 			if (RectTr.Find("Dispo").gameObject.activeInHierarchy)

@@ -43,6 +43,8 @@ public class DptFirstFicheItem : MonoBehaviour, IMenu<DptFirstFicheItemStyle, Dp
 
 		// Cached for Resize, which fits or hides the background once the animation ends.
 		bgWrapper = RectTr.Find("RawImageWrapper") as RectTransform;
+		bgWrapperOffsetMin = bgWrapper.offsetMin;
+		bgWrapperOffsetMax = bgWrapper.offsetMax;
 		background = bgWrapper.GetComponentInChildren<RawImage>();
 		background.texture = pStyle.GetTexture2D(DptFirstFicheItemStyle.bgImage, FilterMode.Trilinear, TextureWrapMode.Repeat);
 
@@ -74,6 +76,9 @@ public class DptFirstFicheItem : MonoBehaviour, IMenu<DptFirstFicheItemStyle, Dp
 	}
 
 	private RectTransform bgWrapper;
+	// The wrapper's margins from the prefab, put back by every layout but 420 × 240.
+	private Vector2 bgWrapperOffsetMin;
+	private Vector2 bgWrapperOffsetMax;
 	private RawImage background;
 
 	/// <summary>
@@ -83,10 +88,11 @@ public class DptFirstFicheItem : MonoBehaviour, IMenu<DptFirstFicheItemStyle, Dp
 	public IEnumerator Resize(Vector2 targetSize, float animDuration)
 	{
 		Vector2 imageSize = new Vector2(170, 170) * DepartementalMenuManager.ScreenScale;
-		// Unlike the other defaults, this position is not multiplied by ScreenScale.
-		Vector2 imagePos = new Vector2(0, 033);
+		Vector2 imagePos = new Vector2(0, 033) * DepartementalMenuManager.ScreenScale;
 		Vector2 textSize = new Vector2(170, 068) * DepartementalMenuManager.ScreenScale;
 		Vector2 textPos = new Vector2(0, -100) * DepartementalMenuManager.ScreenScale;
+		bgWrapper.offsetMin = bgWrapperOffsetMin;
+		bgWrapper.offsetMax = bgWrapperOffsetMax;
 		
 		if (targetSize.y ==  134 * DepartementalMenuManager.ScreenScale)
 		{

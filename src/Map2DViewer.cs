@@ -99,9 +99,10 @@ public class Map2DViewer : MonoBehaviour
 			// returns before any grid shift, so index and grid coordinates still match then.
 			texPathByTileIdx[i] = requestedPath;
 			
-			// Skips paths already loaded or queued in either list, so no path is loaded twice and
-			// pathToTex.Add never meets a duplicate key.
-			if (!pathToTex.ContainsKey (requestedPath) && !requestedZoomTexturePaths.Contains(requestedPath) && !requestedShiftTexturePaths.Contains(requestedPath)) {
+			// Skips paths already loaded or queued for this zoom, so pathToTex.Add never meets a
+			// duplicate key. A path queued only for a shift is queued here too: the shift queue is
+			// not loaded before the swap, and RequestShiftingTiles rebuilds it without loaded paths.
+			if (!pathToTex.ContainsKey (requestedPath) && !requestedZoomTexturePaths.Contains(requestedPath)) {
 				requestedZoomTexturePaths.Add(requestedPath);
 			}
 		}
@@ -478,13 +479,14 @@ public class Map2DViewer : MonoBehaviour
         // ShiftGrid moves the grid back by whole tiles while relabelling them, so the drawn map
         // stays still. Markers are put back at their saved world positions to match.
         Vector3 savePm = pm.transform.position;
+        Vector3 saveTm = tm.transform.position;
         Vector3 saveYm = ym.transform.position;
 
         ShiftGrid();
 
         //Reset des points au centre
         pm.transform.position = savePm;
-        tm.transform.position = savePm;
+        tm.transform.position = saveTm;
         ym.transform.position = saveYm;
         
         string requestedTextureToBeReleased = "";

@@ -181,7 +181,8 @@ public class WebcamPopup : MonoBehaviour, IMenu<WebcamPopupStyle, WebcamPopupDat
         uint px = 0;
         uint py = 0;
         m_MediaPlayer.Size(0, ref px, ref py);
-        if (_vlcTexture == null || (uint)_vlcTexture.width != px || (uint)_vlcTexture.height != py)
+        // A texture built for a quarter-turned stream has its sides swapped, and still fits.
+        if (_vlcTexture == null || ((uint)_vlcTexture.width != px || (uint)_vlcTexture.height != py) && ((uint)_vlcTexture.width != py || (uint)_vlcTexture.height != px))
         {
             ResizeOutputTextures(px, py);
         }
@@ -293,7 +294,7 @@ public class WebcamPopup : MonoBehaviour, IMenu<WebcamPopupStyle, WebcamPopupDat
     /// </summary>
     public IEnumerator SpriteFromFile_Coroutine(string pFilePath, Image pImage)
     {
-        var request = UnityWebRequestTexture.GetTexture(pFilePath, false);
+        using var request = UnityWebRequestTexture.GetTexture(pFilePath, false);
         yield return request.SendWebRequest();
 
         switch (request.result)
@@ -491,6 +492,10 @@ public class WebcamPopup : MonoBehaviour, IMenu<WebcamPopupStyle, WebcamPopupDat
         Stop();
         Sprite lOldSprite = PanoImg.sprite;
         PanoImg.sprite = null;
+        if (lOldSprite != null)
+        {
+            Destroy(lOldSprite.texture);
+        }
         Destroy(lOldSprite);
         PanoImg.enabled = false;
         m_CanvasScreen.enabled = false;
@@ -555,13 +560,16 @@ public class WebcamPopup : MonoBehaviour, IMenu<WebcamPopupStyle, WebcamPopupDat
     }
 
     /// <summary>
-    /// Dropping both textures makes the next Update rebuild them at the next stream's size.
+    /// Destroying and dropping both textures releases them and makes the next Update rebuild them
+    /// at the next stream's size.
     /// </summary>
     public void Stop()
     {
         Log("VLCPlayerExample Stop");
         m_MediaPlayer?.Stop();
+        Destroy(_vlcTexture);
         _vlcTexture = null;
+        Destroy(m_Texture);
         m_Texture = null;
     }
 
@@ -756,13 +764,16 @@ public class WebcamPopup : MonoBehaviour, IMenu<WebcamPopupStyle, WebcamPopupDat
         if (px != 0 && py != 0 && updated && vlcPtr != System.IntPtr.Zero)
         {
             var orientation = GetVideoOrientation();
-            // A BottomRight orientation swaps the dimensions, so 1920x1080 becomes 1080x1920.
-            if (orientation == LibVLCSharp.VideoOrientation.BottomRight)
+            // A quarter turn (LeftTop to RightBottom) swaps the dimensions, so 1920x1080 becomes
+            // 1080x1920. A 180° turn (BottomRight) keeps them.
+            if (orientation >= LibVLCSharp.VideoOrientation.LeftTop)
             {
                 var tmp = px;
                 px = py;
                 py = tmp;
             }
+            Destroy(_vlcTexture);
+            Destroy(m_Texture);
             _vlcTexture = Texture2D.CreateExternalTexture((int)px, (int)py, TextureFormat.RGBA32, false, true, vlcPtr);
             m_Texture = new RenderTexture(_vlcTexture.width, _vlcTexture.height, 0, RenderTextureFormat.ARGB32);
 

@@ -61,6 +61,10 @@ public class MapTests : SceneTest
 		Transform lMarker = Object.FindObjectOfType<YouAreHerePOI>().transform;
 		Assert.Same(lMap.grid, lMarker.parent);
 		Assert.Equal(new Vector3(2, 0, 2), lMarker.localPosition);
+		lMap.ChangeZoom(11, 650000, 6275000);
+		Engine.Frame();
+		AssertCamera(lMap, 650000, 6275000);
+		Assert.Empty(mErrors);
 
 		Texture lTexture = Enumerable.Range(0, lMap.grid.childCount).Select(i => lMap.grid.GetChild(i))
 			.First(t => t.localPosition == new Vector3(2, 0, 2) && t.GetComponent<MeshRenderer>() != null).GetComponent<MeshRenderer>().material.mainTexture;
@@ -146,10 +150,13 @@ public class MapTests : SceneTest
 	{
 		Map2DViewer lMap = Map(true);
 		Engine.Frames(6);
+		Transform lTracks = Object.FindObjectOfType<TrackModule>().transform;
+		lTracks.localPosition = new Vector3(1, 0, 2);
 
 		Drag(600, 0);
 		Assert.Equal(new Vector2(-3, -2), lMap.gridOrgTileCode);
 		AssertCamera(lMap, 620000, 6250000);
+		Assert.Equal(new Vector3(1, 0, 2), lTracks.position - Object.FindObjectOfType<POIModule>().transform.position);
 		Drag(-900, 0);
 		Assert.Equal(new Vector2(-2, -2), lMap.gridOrgTileCode);
 		AssertCamera(lMap, 665000, 6250000);

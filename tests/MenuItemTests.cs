@@ -55,6 +55,11 @@ public class MenuItemTests : SceneTest
 		lItem.StartCoroutine(lItem.OnClose());
 		Engine.Frame();
 		Assert.False(lTexture);
+
+		Object.FindObjectOfType<AvailablityModule>().gameObject.SetActive(false);
+		lItem.StartCoroutine(lItem.Resize(new Vector2(215, 210 * DepartementalMenuManager.ScreenScale), 0));
+		lItem.StartCoroutine(lItem.Resize(new Vector2(215, 100), 0));
+		Assert.Equal(new Vector2(48, 48), ((RectTransform)lItem.transform.Find("PinSquare")).sizeDelta);
 	}
 
 	[Theory]

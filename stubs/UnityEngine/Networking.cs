@@ -29,7 +29,7 @@ namespace UnityEngine.Networking
 		}
 	}
 
-	public class UnityWebRequest
+	public class UnityWebRequest : IDisposable
 	{
 		public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
@@ -85,6 +85,14 @@ namespace UnityEngine.Networking
 				Fail(Result.ConnectionError, "Cannot connect to destination host");
 			}
 			return new UnityWebRequestAsyncOperation();
+		}
+
+		/// <summary>
+		/// Lets go of the download handler; a texture taken from it stays.
+		/// </summary>
+		public void Dispose()
+		{
+			downloadHandler = null;
 		}
 
 		private void Fail(Result pResult, string pError)
