@@ -10,7 +10,7 @@ public static class TexturesUtils
 	/// </summary>
 	public static IEnumerator TextureFromFile_Coroutine(string pPath, RawImage pImage)
 	{
-		UnityWebRequest lRequest = UnityWebRequestTexture.GetTexture(pPath, false);
+		using UnityWebRequest lRequest = UnityWebRequestTexture.GetTexture(pPath, false);
 		yield return lRequest.SendWebRequest();
 
 		if (lRequest.result == UnityWebRequest.Result.Success)
