@@ -10,12 +10,12 @@ public class MapDriver : MonoBehaviour
 
 		map.touchesCentroidPos = tmng.touchesCentroidPos;
 
-		map.moveCmd = tmng.touchesCentroidDeltaPos * PXCM2TESTS;
+		map.moveCmd = tmng.touchesCentroidDeltaPos * PX_TO_MOVE_CMD;
 		// The negative factor makes a growing grab radius shrink the ortho size, which the viewer
 		// reads as zooming in.
-		map.zoomCmd = tmng.grabDeltaRadius * ZOOM2TESTS;
+		map.zoomCmd = tmng.grabDeltaRadius * PX_TO_ZOOM_CMD;
 	}
 
-	private const float PXCM2TESTS = 0.002f;
-	private const float ZOOM2TESTS = -0.001f;
+	private const float PX_TO_MOVE_CMD = 0.002f;
+	private const float PX_TO_ZOOM_CMD = -0.001f;
 }
