@@ -37,12 +37,12 @@ public class MapDriverCartoCentric : MonoBehaviour
 		
 		// Per-frame deltas of this object's local pose: height drives zoom and x/z drives the pan,
 		// which is sent negated. A still object sends zero.
-		Vector3 moveCmd = (Vector3)((this.currentPos - this.lastPos) * this.panFactor);
+		Vector2 moveCmd = (this.currentPos - this.lastPos) * this.panFactor;
 		float zoomCmd = (this.currentAlt - this.lastAlt) * this.zoomFactor;
 
 		if (this.map != null) {
 			this.map.zoomCmd = zoomCmd;
-			this.map.moveCmd = (Vector2)(-moveCmd);
+			this.map.moveCmd = -moveCmd;
 		}
 	}
 }
