@@ -224,7 +224,7 @@ public class Map2DViewer : MonoBehaviour
         double yp = y - worldOrgCoordsByZoom[zoom].y;
         double tileStride = GetStrideFromZoom(zoom);
 
-		return new Vector2((float)(int)(xp/tileStride), (float)(int)(yp/tileStride));
+		return new Vector2((int)(xp/tileStride), (int)(yp/tileStride));
 	}
 
 	private Vector2 WorldCoordsToLocalTileCode(double x, double y, int zoom)
@@ -340,13 +340,13 @@ public class Map2DViewer : MonoBehaviour
     void Update()
     {
         //Zoom
-        float minZoomLvl = 0.0009765625f;
+        float minOrthoSize = 0.0009765625f;
         // Kept so the pan correction below can keep the touched point fixed while the size
         // changes.
         float prevOrthoSize = mapCamera.orthographicSize;
 
         //Do not allow if new zoom level is at max
-        bool restrering = currentZoom >= 16 && mapCamera.orthographicSize + zoomCmd < 0.5f;
+        bool restraining = currentZoom >= 16 && mapCamera.orthographicSize + zoomCmd < 0.5f;
         // These flags stop the size from going below 0.5 at level 16 or above, or above 1 at level
         // 11 or below. The overall clamp is 2^-10..3.
         bool dezooming = currentZoom <= 11 && mapCamera.orthographicSize + zoomCmd > 1f;
@@ -354,9 +354,9 @@ public class Map2DViewer : MonoBehaviour
         //smooth zoom toward zoomlvl
         float virtualZoomlvl = OrthoSizeToVirtualZoom(mapCamera.orthographicSize, currentZoom);
 
-        if (!restrering && !dezooming) {
+        if (!restraining && !dezooming) {
             if ((virtualZoomlvl <= 16f) || (virtualZoomlvl >= 11f)) {
-                mapCamera.orthographicSize = Mathf.Clamp(mapCamera.orthographicSize + zoomCmd, minZoomLvl, 3f);//ZOOM CMD !!
+                mapCamera.orthographicSize = Mathf.Clamp(mapCamera.orthographicSize + zoomCmd, minOrthoSize, 3f);//ZOOM CMD !!
             }
         }
 
