@@ -694,8 +694,7 @@ public class WebcamPopup : MonoBehaviour, IMenu<WebcamPopupStyle, WebcamPopupDat
             return null;
         }
 
-        var orientation = videoTrack.Data.Video.Orientation;
-        return orientation;
+        return videoTrack.Data.Video.Orientation;
     }
 
     #region privates
