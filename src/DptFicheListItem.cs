@@ -70,7 +70,7 @@ public class DptFicheListItem : MonoBehaviour, IMenu<DptFicheListItemStyle, DptF
 		    // City text keeps whatever it had before.
 		    try
 		    {
-				lCity.text = (string)CurrentData.ContentNode[DptFicheListItemData.City.Value];
+				lCity.text = CurrentData.ContentNode[DptFicheListItemData.City.Value];
 			}
 		    catch
 		    {
@@ -242,9 +242,9 @@ public class DptFicheListItem : MonoBehaviour, IMenu<DptFicheListItemStyle, DptF
 			if (RectTr.Find("Dispo").gameObject.activeInHierarchy)
 			{
 				Image dispoImage = (RectTr.Find("Dispo").Find("Image")).GetComponent<Image>();
-				Image minipinsquatre = (RectTr.Find("PinSquare/Circle")).GetComponent<Image>();
+				Image pinCircle = (RectTr.Find("PinSquare/Circle")).GetComponent<Image>();
 				group.AddAnimation(new UIAnim_ChangeAlphaGroup(animDuration, (RectTransform) RectTr.Find("PinSquare/Circle")));
-				minipinsquatre.color = dispoImage.color;
+				pinCircle.color = dispoImage.color;
 			}
 			else
 			{
